@@ -131,13 +131,21 @@ public class PluginFunction
     {
         try
         {
-            // Runs off the host's thread. Message boxes and the browser launch are issued from
-            // this worker thread.
+            // Runs off the host's thread. Message boxes are shown on the host's (UI) thread, the
+            // browser launch is issued from this worker thread.
+            var ui = System.Threading.SynchronizationContext.Current;
+            DialogResult Show(string text, MessageBoxButtons buttons, MessageBoxIcon icon)
+            {
+                DialogResult r = DialogResult.None;
+                if (ui == null) { return MessageBox.Show(text, "更新通知", buttons, icon); }
+                ui.Send(_ => r = MessageBox.Show(text, "更新通知", buttons, icon), null);
+                return r;
+            }
             await Task.Run(() =>
             {
                 Dictionary<string, string> Link_List = new Dictionary<string, string>();
                 WebClient client = new WebClient();
-                string url = "https://downloads.example/ync-neo/";
+                string url = ConfigData.ContainsKey("DownloadPageURL") ? ConfigData["DownloadPageURL"].ToString() : "https://downloads.example/ync-neo/";
 
                 try
                 {
@@ -200,9 +208,9 @@ public class PluginFunction
                                 {
                                     if (i == 0)
                                     {
-                                        r = MessageBox.Show("安定板の更新バージョンがあるようです。\r\n Version : " + key + "\r\n\r\nダウンロードしますか？", "更新通知", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        r = Show("安定板の更新バージョンがあるようです。\r\n Version : " + key + "\r\n\r\nダウンロードしますか？", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                     } else {
-                                        r = MessageBox.Show("開発版の更新バージョンがあるようです。\r\n Version : " + key + "\r\n\r\nダウンロードしますか？", "更新通知", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                                        r = Show("開発版の更新バージョンがあるようです。\r\n Version : " + key + "\r\n\r\nダウンロードしますか？", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                                     }
                                 }
                                 // This is recorded whether the user answered Yes or No, so each
@@ -215,11 +223,13 @@ public class PluginFunction
                                     && (target.Scheme == Uri.UriSchemeHttps || target.Scheme == Uri.UriSchemeHttp))
                                 {
                                     // With UseShellExecute, the URL opens in the default browser,
-                                    // which handles the download.
+                                    // which handles the download. Mono does not hand a URL on to
+                                    // xdg-open itself, so elsewhere than Windows it is called by name.
+                                    bool windows = Environment.OSVersion.Platform == PlatformID.Win32NT;
                                     Process.Start(new ProcessStartInfo()
                                     {
-                                        FileName         = target.AbsoluteUri,
-                                        Arguments        = "",
+                                        FileName         = windows ? target.AbsoluteUri : "xdg-open",
+                                        Arguments        = windows ? "" : "\"" + target.AbsoluteUri + "\"",
                                         CreateNoWindow   = true,
                                         UseShellExecute  = true,
                                         WorkingDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
@@ -237,7 +247,7 @@ public class PluginFunction
                     {
                         if (needOKMessage) 
                         {
-                            MessageBox.Show("このバージョンは最新版のようです。", "更新通知", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            Show("このバージョンは最新版のようです。", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
                     }
 
@@ -246,7 +256,7 @@ public class PluginFunction
                 {
                     // Only network errors get a message. Other exceptions end the check silently
                     // through the outer catch.
-                    MessageBox.Show("処理に失敗しました", "更新通知", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    Show("処理に失敗しました", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
 
             }).ConfigureAwait(false);

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -20,7 +24,7 @@ namespace PluginTests
         // モーダルダイアログが開いたら set を呼んで、その結果 (OK/Cancel) で閉じる
         public static void WhenDialogOpens(Func<Form, DialogResult> set)
         {
-            var timer = new Timer { Interval = 50 };
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal);
@@ -30,6 +34,42 @@ namespace PluginTests
                 f.DialogResult = set(f);
             };
             timer.Start();
+        }
+
+        // メッセージボックスの本文（Mono の MessageBoxForm は本文を内部フィールドに持つ）
+        public static string ShownText(Form f) =>
+            string.Join("\n", f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)));
+
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        // 127.0.0.1 の小さな HTTP サーバー（テストが自分で止める）
+        public static HttpListener Serve(Func<HttpListenerRequest, (int status, string type, byte[] body)> answer, out string baseUrl)
+        {
+            baseUrl = "http://127.0.0.1:" + FreePort() + "/";
+            var http = new HttpListener();
+            http.Prefixes.Add(baseUrl);
+            http.Start();
+            new Thread(() =>
+            {
+                while (http.IsListening)
+                {
+                    HttpListenerContext c;
+                    try { c = http.GetContext(); } catch (Exception) { return; }
+                    var (status, type, body) = answer(c.Request);
+                    c.Response.StatusCode = status;
+                    c.Response.ContentType = type;
+                    c.Response.OutputStream.Write(body, 0, body.Length);
+                    c.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return http;
         }
 
         // 条件が満たされるまでメッセージを回して待つ
