@@ -228,7 +228,7 @@ namespace CalraNex
                     {
                         // キー指定が空文字ならoffsetの起点をリストの先頭とする
 
-                        int Location = Offset - 2;
+                        int Location = Offset - 1;
                         if (!isFwd)
                         {
                             // 方向が逆ならoffsetの起点をリストの後端とする

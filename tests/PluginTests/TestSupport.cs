@@ -22,9 +22,12 @@ namespace PluginTests
         }
 
         // モーダルダイアログが開いたら set を呼んで、その結果 (OK/Cancel) で閉じる
+        static System.Windows.Forms.Timer pending;
+
         public static void WhenDialogOpens(Func<Form, DialogResult> set)
         {
-            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            pending?.Stop();
+            var timer = pending = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal);
