@@ -12,6 +12,28 @@ using Xunit;
 
 namespace PluginTests
 {
+    // OSC を受け取る 127.0.0.1 の UDP ポート
+    sealed class OscListener : IDisposable
+    {
+        readonly UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+        public int Port => ((IPEndPoint)udp.Client.LocalEndPoint).Port;
+
+        // 次のメッセージ（来なければ null）
+        public Rug.Osc.OscMessage Next(int ms = 3000)
+        {
+            udp.Client.ReceiveTimeout = ms;
+            try
+            {
+                IPEndPoint from = null;
+                byte[] data = udp.Receive(ref from);
+                return Rug.Osc.OscMessage.Read(data, data.Length);
+            }
+            catch (SocketException) { return null; }
+        }
+
+        public void Dispose() => udp.Close();
+    }
+
     static class TestSupport
     {
         public static string TempDir()
