@@ -428,7 +428,7 @@ namespace Plugin_MTGCard
                 CardQuery = CardQuery.Trim();
 
 
-                var uri = new Uri("https://api.magicthegathering.io/v1/cards" + "?name=" + CardQuery + "&language=" + (string)ConfigData["SearchLanguage"]).ToString();
+                var uri = new Uri((ConfigData.ContainsKey("CardSearchURL") ? (string)ConfigData["CardSearchURL"] : "https://api.magicthegathering.io/v1/cards") + "?name=" + CardQuery + "&language=" + (string)ConfigData["SearchLanguage"]).ToString();
 
                 try
                 {

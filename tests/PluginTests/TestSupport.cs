@@ -61,6 +61,19 @@ namespace PluginTests
             timer.Start();
         }
 
+        // 単色の画像ファイルを作る
+        public static string ImageFile(string path, System.Drawing.Color color)
+        {
+            using (var bmp = new System.Drawing.Bitmap(8, 8))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(bmp)) g.Clear(color);
+                bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return path;
+        }
+
+        public static int Argb(System.Drawing.Image image) => ((System.Drawing.Bitmap)image).GetPixel(1, 1).ToArgb();
+
         // メッセージボックスの本文（Mono の MessageBoxForm は本文を内部フィールドに持つ）
         public static string ShownText(Form f) =>
             string.Join("\n", f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)));
