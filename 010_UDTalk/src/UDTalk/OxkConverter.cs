@@ -158,6 +158,10 @@ namespace UDTalk
                         else
                         {
                             builders.Add(new StringBuilder(tag));
+                            // The text after the colour goes into a segment of its own, inside
+                            // the font.
+                            builder = new StringBuilder();
+                            builders.Add(builder);
                         }
                     }
                     else

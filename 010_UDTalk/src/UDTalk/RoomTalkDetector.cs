@@ -40,7 +40,7 @@ namespace UDTalk
                 {
                     _udpClient = new UdpClient(51947, AddressFamily.InterNetwork);
                     _udpClient.MulticastLoopback = true;
-                    _udpClient.AllowNatTraversal(true);
+                    try { _udpClient.AllowNatTraversal(true); } catch (SocketException) { }   // Windows only
                     _udpClient.DontFragment = true;
                     _udpClient.Ttl = 64;
 
@@ -54,7 +54,7 @@ namespace UDTalk
 
                     _udpClient = new UdpClient(localEP);
                     _udpClient.MulticastLoopback = true;
-                    _udpClient.AllowNatTraversal(true);
+                    try { _udpClient.AllowNatTraversal(true); } catch (SocketException) { }   // Windows only
                     _udpClient.DontFragment = true;
                     _udpClient.Ttl = 64;
 

@@ -148,7 +148,7 @@ namespace UDTalk
             {
                 Monitor.Enter(syncObject);
                 
-                if (command.ContainsKey("timeStamp"))
+                if (command.ContainsKey("utteranceIdentifier"))
                 {
                     if (!StoreDate.ContainsKey((string)command["utteranceIdentifier"]))
                     {

@@ -36,8 +36,8 @@ namespace UDTalk
         /// </summary>
         public static IsLockedUtteranceDelegate IsLockedUtterance;
         /// <summary>
-        /// Must be set before Text reads an "oxk" part. It is passed on explicitly, so a null here
-        /// replaces makeHTML's default template and its Replace call throws.
+        /// The HTML template for makeHTML. Passed on explicitly, a null here replaces makeHTML's
+        /// default template and its Replace call throws.
         /// </summary>
         public static string OxkHtmlTemplate;
         private List<Object> utteranceList;
@@ -113,9 +113,9 @@ namespace UDTalk
 					if (item.ContainsKey("oxk")) {
 		                
 						// The "oxk" value is a JSON string whose "Text" entry holds subtitle
-						// markup. It is turned into HTML and then back into plain text.
+						// markup. It is turned into plain text.
 						var oxkTextData = JsonConvert.DeserializeObject<Dictionary<string, Object>>((string) item["oxk"]);
-						builder.Append(OxkConverter.makeHTMLtoText(OxkConverter.makeHTML((string)(oxkTextData["Text"]), "left", "center","200%", "768px", OxkHtmlTemplate)));
+						builder.Append(OxkConverter.makeHTMLtoText((string)(oxkTextData["Text"])));
 	                } else if (item.ContainsKey("text")) {
 		                builder.Append(item["text"]);
 	                } else {
