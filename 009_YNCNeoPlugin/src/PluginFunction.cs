@@ -43,6 +43,14 @@ namespace YNC_NeoPlugin
 
    cw = new ConfigWindow(this);
    cw.Version.Text = Plugin_Name;
+   try
+   {
+    cw.RubiDicSet.ReadXml(Path.Combine(ConfigPath, "userdic.xml"));
+   }
+   catch
+   {
+   }
+   SetFixMecabDix();
 
    try
    {
@@ -198,6 +206,23 @@ namespace YNC_NeoPlugin
    if (cw!.ShowDialog() == System.Windows.Forms.DialogResult.OK)
    {
       cw.RubiDicSet.WriteXml(System.IO.Path.Combine(this.ConfigPath, "userdic.xml"));
+      SetFixMecabDix();
+   }
+  }
+
+  // ユーザールビ辞書の行（単語・MeCabの読み・ルビ）を読みの差し替えデータベースにする
+  private void SetFixMecabDix()
+  {
+   lock (FixMecabDix)
+   {
+    FixMecabDix.Clear();
+    foreach (DataRow row in cw!.RubiDicSet.Tables[0].Rows)
+    {
+     if (row.RowState != DataRowState.Deleted)
+     {
+      FixMecabDix["＠" + row[0] + "＝" + row[1]] = row[2].ToString();
+     }
+    }
    }
   }
 
@@ -710,7 +735,9 @@ namespace YNC_NeoPlugin
 
   public string Convert_DispayString(string Msg, string rubytag)
   {
-   var encodedMsg = WebUtility.HtmlEncode(Msg ?? "");
+   // HttpUtility encodes only markup characters and Latin-1 on every runtime (Mono's WebUtility
+   // also encodes kana, kanji and the ◤◢ markers, which the match below needs as they are).
+   var encodedMsg = System.Web.HttpUtility.HtmlEncode(Msg ?? "");
    var retstr = encodedMsg;
 
    foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(encodedMsg, "◤(.*?[^\\|])\\|(.*?[^◢])◢", RegexOptions.Compiled))
