@@ -13,13 +13,7 @@ namespace PluginTests
 {
     public class T001_Bouyomi
     {
-        static PluginFunction Load(string dir, object config = null)
-        {
-            if (config != null) File.WriteAllText(Path.Combine(dir, "Plugin_Bouyomi.config"), JsonConvert.SerializeObject(config));
-            var pf = new PluginFunction();
-            pf.onLoad(new Dictionary<string, object> { ["ConfigFolder"] = dir, ["PluginFolder"] = dir });
-            return pf;
-        }
+        static PluginFunction Load(string dir, object config = null) => TestSupport.Load<PluginFunction>(dir, "Plugin_Bouyomi", config);
 
         static Dictionary<string, object> Update(bool fixedText, bool translation, string text1, params string[] more)
         {

@@ -10,12 +10,7 @@ namespace PluginTests
 {
     public class T002_Dictionary
     {
-        static DictionaryPlugin Load(string dir)
-        {
-            var pf = new DictionaryPlugin();
-            pf.onLoad(new Dictionary<string, object> { ["ConfigFolder"] = dir, ["PluginFolder"] = dir });
-            return pf;
-        }
+        static DictionaryPlugin Load(string dir) => TestSupport.Load<DictionaryPlugin>(dir, null, null);
 
         static string Write(string dir, string name, string text)
         {

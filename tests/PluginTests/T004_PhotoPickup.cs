@@ -12,13 +12,7 @@ namespace PluginTests
 {
     public class T004_PhotoPickup
     {
-        static PhotoPlugin Load(string dir, object config = null)
-        {
-            if (config != null) File.WriteAllText(Path.Combine(dir, "Plugin_PhotoPickup.config"), JsonConvert.SerializeObject(config));
-            var pf = new PhotoPlugin();
-            pf.onLoad(new Dictionary<string, object> { ["ConfigFolder"] = dir, ["PluginFolder"] = dir });
-            return pf;
-        }
+        static PhotoPlugin Load(string dir, object config = null) => TestSupport.Load<PhotoPlugin>(dir, "Plugin_PhotoPickup", config);
 
         static string Say(PhotoPlugin pf, string text) => pf.PostRecognition(new Dictionary<string, object> { ["Text"] = text });
 

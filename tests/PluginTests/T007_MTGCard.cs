@@ -14,13 +14,7 @@ namespace PluginTests
 {
     public class T007_MTGCard
     {
-        static PluginFunction Load(string dir, object config = null)
-        {
-            if (config != null) File.WriteAllText(Path.Combine(dir, "Plugin_MTGCard.config"), JsonConvert.SerializeObject(config));
-            var pf = new PluginFunction();
-            pf.onLoad(new Dictionary<string, object> { ["ConfigFolder"] = dir, ["PluginFolder"] = dir });
-            return pf;
-        }
+        static PluginFunction Load(string dir, object config = null) => TestSupport.Load<PluginFunction>(dir, "Plugin_MTGCard", config);
 
         static string Say(PluginFunction pf, string text) => pf.PostRecognition(new Dictionary<string, object> { ["Text"] = text });
 

@@ -11,13 +11,7 @@ namespace PluginTests
 {
     public class T008_VMC
     {
-        static PluginFunction Load(string dir, object config = null)
-        {
-            if (config != null) File.WriteAllText(Path.Combine(dir, "Plugin_VMC.config"), JsonConvert.SerializeObject(config));
-            var pf = new PluginFunction();
-            pf.onLoad(new Dictionary<string, object> { ["ConfigFolder"] = dir, ["PluginFolder"] = dir });
-            return pf;
-        }
+        static PluginFunction Load(string dir, object config = null) => TestSupport.Load<PluginFunction>(dir, "Plugin_VMC", config);
 
         static T Private<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 

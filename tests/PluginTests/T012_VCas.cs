@@ -9,13 +9,7 @@ namespace PluginTests
 {
     public class T012_VCas
     {
-        static PluginFunction Load(string dir, object config = null)
-        {
-            if (config != null) File.WriteAllText(Path.Combine(dir, "Plugin_VCas.config"), JsonConvert.SerializeObject(config));
-            var pf = new PluginFunction();
-            pf.onLoad(new Dictionary<string, object> { ["ConfigFolder"] = dir, ["PluginFolder"] = dir });
-            return pf;
-        }
+        static PluginFunction Load(string dir, object config = null) => TestSupport.Load<PluginFunction>(dir, "Plugin_VCas", config);
 
         static Dictionary<string, object> Update(bool fixedText, bool translation, params string[] texts)
         {

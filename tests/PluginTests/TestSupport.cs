@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -59,6 +60,15 @@ namespace PluginTests
                 f.DialogResult = set(f);
             };
             timer.Start();
+        }
+
+        // プラグインを作って onLoad する（config があれば NAME.config として先に書く）
+        public static T Load<T>(string dir, string configName, object config) where T : new()
+        {
+            if (config != null) File.WriteAllText(Path.Combine(dir, configName + ".config"), Newtonsoft.Json.JsonConvert.SerializeObject(config));
+            var pf = new T();
+            typeof(T).GetMethod("onLoad").Invoke(pf, new object[] { new Dictionary<string, object> { ["ConfigFolder"] = dir, ["PluginFolder"] = dir } });
+            return pf;
         }
 
         // 単色の画像ファイルを作る
