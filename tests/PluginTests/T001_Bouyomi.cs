@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -15,12 +16,7 @@ namespace PluginTests
     {
         static PluginFunction Load(string dir, object config = null) => TestSupport.Load<PluginFunction>(dir, "Plugin_Bouyomi", config);
 
-        static Dictionary<string, object> Update(bool fixedText, bool translation, string text1, params string[] more)
-        {
-            var m = new Dictionary<string, object> { ["TextFixed"] = fixedText, ["UpdateTranslation"] = translation, ["Text1"] = text1, ["Text6"] = "six" };
-            for (int i = 0; i < 4; i++) m["Text" + (i + 2)] = i < more.Length ? more[i] : "";
-            return m;
-        }
+        static Dictionary<string, object> Update(bool fixedText, bool translation, string text1, params string[] more) => TestSupport.Caption(fixedText, translation, new[] { text1 }.Concat(more).ToArray());
 
         // 1 接続ぶんのバイト列を受け取る（来なければ null）
         static byte[] Receive(TcpListener listener, int ms = 1500)

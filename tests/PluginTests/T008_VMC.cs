@@ -22,12 +22,7 @@ namespace PluginTests
             ["vmcCal_VR_Cmd"] = "VRキャリブレーション開始", ["vmcCal_MR_Cmd"] = "MRキャリブレーション開始", ["vmcCal_MRe_Cmd"] = "床キャリブレーション開始",
         };
 
-        static Dictionary<string, object> Update(bool translation, params string[] texts)
-        {
-            var m = new Dictionary<string, object> { ["TextFixed"] = true, ["UpdateTranslation"] = translation, ["ShowCaptionMode"] = 0, ["Text6"] = "" };
-            for (int i = 1; i <= 5; i++) m["Text" + i] = i <= texts.Length ? texts[i - 1] : "";
-            return m;
-        }
+        static Dictionary<string, object> Update(bool translation, params string[] texts) => TestSupport.Caption(true, translation, texts);
 
         // ウィンドウの受信ポートを設定に合わせてから接続する（onEnabled はウィンドウの値で受信する）
         static PluginFunction Enabled(Dictionary<string, object> config)

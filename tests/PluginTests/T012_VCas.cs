@@ -11,12 +11,7 @@ namespace PluginTests
     {
         static PluginFunction Load(string dir, object config = null) => TestSupport.Load<PluginFunction>(dir, "Plugin_VCas", config);
 
-        static Dictionary<string, object> Update(bool fixedText, bool translation, params string[] texts)
-        {
-            var m = new Dictionary<string, object> { ["TextFixed"] = fixedText, ["UpdateTranslation"] = translation, ["ShowCaptionMode"] = 0, ["Text6"] = "six" };
-            for (int i = 1; i <= 5; i++) m["Text" + i] = i <= texts.Length ? texts[i - 1] : "";
-            return m;
-        }
+        static Dictionary<string, object> Update(bool fixedText, bool translation, params string[] texts) => TestSupport.Caption(fixedText, translation, texts);
 
         [Fact]
         public void SettingsRoundTripThroughDialogTerminateAndLoad()

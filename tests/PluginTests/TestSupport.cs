@@ -71,6 +71,14 @@ namespace PluginTests
             return pf;
         }
 
+        // ホストの UpdateText メッセージ（texts は Text1 から順に、Text6 は "six"）
+        public static Dictionary<string, object> Caption(bool fixedText, bool translation, params string[] texts)
+        {
+            var m = new Dictionary<string, object> { ["TextFixed"] = fixedText, ["UpdateTranslation"] = translation, ["ShowCaptionMode"] = 0, ["Text6"] = "six" };
+            for (int i = 1; i <= 5; i++) m["Text" + i] = i <= texts.Length ? texts[i - 1] : "";
+            return m;
+        }
+
         // 単色の画像ファイルを作る
         public static string ImageFile(string path, System.Drawing.Color color)
         {
