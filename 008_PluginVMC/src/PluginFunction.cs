@@ -132,6 +132,7 @@ namespace Plugin_VMC
             {
                 // Connecting and disconnecting are delegated to the window's button handlers. They
                 // get a null EventArgs, so those handlers must not read it.
+                cw.VMCPort.Text = ConfigData.ContainsKey("VMCPort") ? ConfigData["VMCPort"].ToString() : cw.VMCPort.Text;
                 cw.btVMCConnect_Click(this, null);
             }
             catch (Exception e)

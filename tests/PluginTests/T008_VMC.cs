@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using Newtonsoft.Json;
 using Plugin_VMC;
 using Rug.Osc;
 using Xunit;
@@ -24,12 +22,10 @@ namespace PluginTests
 
         static Dictionary<string, object> Update(bool translation, params string[] texts) => TestSupport.Caption(true, translation, texts);
 
-        // ウィンドウの受信ポートを設定に合わせてから接続する（onEnabled はウィンドウの値で受信する）
+        // 保存された設定で読み込み、ダイアログを開かずに接続する
         static PluginFunction Enabled(Dictionary<string, object> config)
         {
             var pf = Load(TestSupport.TempDir(), config);
-            TestSupport.WhenDialogOpens(f => DialogResult.OK);
-            pf.onRequestConfigWindow();
             pf.onEnabled(new Dictionary<string, object>());
             return pf;
         }

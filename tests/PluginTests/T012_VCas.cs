@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Windows.Forms;
-using Newtonsoft.Json;
 using VCasPlugin;
 using Xunit;
 
