@@ -113,17 +113,14 @@ namespace YNC_NeoPlugin
             // 
             // WordColumn
             // 
-            this.WordColumn.Caption = "単語 (Word)";
             this.WordColumn.ColumnName = "Word";
             // 
             // ReadingColumn
             // 
-            this.ReadingColumn.Caption = "読み (Reading)";
             this.ReadingColumn.ColumnName = "Reading";
             // 
             // RubyColumn
             // 
-            this.RubyColumn.Caption = "ルビ (Ruby)";
             this.RubyColumn.ColumnName = "Ruby";
             // 
             // ConfigWindow

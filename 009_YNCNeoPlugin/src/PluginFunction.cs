@@ -600,7 +600,7 @@ namespace YNC_NeoPlugin
        // When a pinyin item's first element equals the text at Seek, that whole run becomes the
        // written form. Seek is moved to its last character so that the Seek++ below lands just
        // after it. Otherwise one character pairs with one item.
-       if ((MessageText.Length - Seek) > ((string)((JArray)AnalysisItems[i])[0]).Length)
+       if ((MessageText.Length - Seek) >= ((string)((JArray)AnalysisItems[i])[0]).Length)
        {
         if (MessageText.Substring(Seek, ((string)((JArray)AnalysisItems[i])[0]).Length) == (string)((JArray)AnalysisItems[i])[0])
         {

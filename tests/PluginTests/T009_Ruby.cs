@@ -69,6 +69,8 @@ namespace PluginTests
             var pf = Load(SharedConfig);
             var result = Inject(pf, "中文", "zh-CN");
             Assert.Equal(Ruby(1, "中", "zhōng") + Ruby(1, "文", "w&#233;n"), result["Text1HTML"]);
+            // 文末の、そのまま返る連なりは一度だけ、順に並ぶ
+            Assert.Equal(Ruby(1, "中", "zhōng") + Ruby(1, "文", "w&#233;n") + Ruby(1, "すごいね", "　"), Inject(pf, "中文すごいね", "zh-CN")["Text1HTML"]);
             pf.onTerminate(new Dictionary<string, object>());
         }
 
