@@ -35,7 +35,7 @@ namespace BouyomiStub
             }
         }
 
-        // int16 command, speed, tone, volume, voice; byte encoding; int32 length; text
+        // int16 command, speed, tone, volume, voice; byte encoding (the plugin sends 0, UTF-8); int32 length; text
         static string ReadPacket(NetworkStream stream)
         {
             var r = new BinaryReader(stream);
@@ -43,8 +43,7 @@ namespace BouyomiStub
             byte code = r.ReadByte();
             int length = r.ReadInt32();
             byte[] bytes = r.ReadBytes(length);
-            Encoding enc = code == 0 ? Encoding.UTF8 : code == 1 ? Encoding.Unicode : Encoding.GetEncoding(932);
-            return $"tcp command={command} speed={speed} tone={tone} volume={volume} voice={voice} code={code} text={enc.GetString(bytes)}";
+            return $"tcp command={command} speed={speed} tone={tone} volume={volume} voice={voice} code={code} text={Encoding.UTF8.GetString(bytes)}";
         }
 
         // GET /talk?text=...&voice=...

@@ -36,8 +36,8 @@ namespace UDTalk
         /// </summary>
         public static IsLockedUtteranceDelegate IsLockedUtterance;
         /// <summary>
-        /// The HTML template for makeHTML. Passed on explicitly, a null here replaces makeHTML's
-        /// default template and its Replace call throws.
+        /// An HTML template for makeHTML. Nothing in the library reads it: Text hands the raw
+        /// markup to makeHTMLtoText, so a null here does no harm.
         /// </summary>
         public static string OxkHtmlTemplate;
         private List<Object> utteranceList;
