@@ -131,7 +131,9 @@ namespace YNC_NeoPlugin
             {
                 foreach (KeyValuePair<string, string> Pair in ReplaceDic)
                 {
-                    if (OldText.IndexOf(Pair.Key) >= 0)
+                    // An empty key (a line whose first cell is empty) would make Replace throw, so it
+                    // replaces nothing.
+                    if (Pair.Key != "" && OldText.IndexOf(Pair.Key) >= 0)
                     {
                         // Each matched key is first swapped for a numbered placeholder such as
                         // "@@0@@", so a replacement value put in for one key cannot be matched
@@ -223,7 +225,9 @@ namespace YNC_NeoPlugin
                         // language codes are upper-cased here as well.
                         if (Pair.ContainsKey(Language[i].ToUpper()) && Pair.ContainsKey(LanguageN.ToUpper()))
                         {
-                            if (OldText.IndexOf(Pair[LanguageN.ToUpper()]) >= 0)
+                            // An empty native cell would make Replace throw, so that row converts
+                            // nothing.
+                            if (Pair[LanguageN.ToUpper()] != "" && OldText.IndexOf(Pair[LanguageN.ToUpper()]) >= 0)
                             {
                                 // The native-language term is hidden behind a numbered placeholder
                                 // so that target-language text put in for one row cannot be
@@ -308,7 +312,7 @@ namespace YNC_NeoPlugin
                     {
                         // ファイル名から辞書をopen
                         using (StreamReader sr = new StreamReader(
-                            new System.IO.FileStream((string)ConfigData["Dictionary1Name"], FileMode.Open), Encoding.UTF8))
+                            new System.IO.FileStream((string)ConfigData["Dictionary1Name"], FileMode.Open, FileAccess.Read, FileShare.ReadWrite), Encoding.UTF8))
                         {
                             string header = sr.ReadLine();
                             // The first line is the header that names the language columns. An
@@ -359,7 +363,7 @@ namespace YNC_NeoPlugin
                     {
                         // ファイル名から辞書をopen
                         using (StreamReader sr = new StreamReader(
-                            new System.IO.FileStream((string)ConfigData["Dictionary2Name"], FileMode.Open), Encoding.UTF8))
+                            new System.IO.FileStream((string)ConfigData["Dictionary2Name"], FileMode.Open, FileAccess.Read, FileShare.ReadWrite), Encoding.UTF8))
                         {
                             while (sr.EndOfStream == false)
                             {

@@ -51,7 +51,13 @@ namespace PluginTests
             pf.onRequestConfigWindow();
             pf.onTerminate(new Dictionary<string, object>());
 
-            var again = Load(dir);
+            // The next load reads both files while another program holds them open.
+            DictionaryPlugin again;
+            using (new FileStream(conv, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (new FileStream(repl, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                again = Load(dir);
+            }
             Assert.Equal("猫", Recognize(again, "ねこ"));
             Assert.Equal("cat", again.PreTranslation(Texts("猫", "ja", "en", "en", "en", "en"))["Text1"]);
             string[] shown = null;
@@ -63,7 +69,7 @@ namespace PluginTests
         [Fact]
         public void ReplacementAppliesEveryKeyInOnePass()
         {
-            var pf = Configured("ja,en\n", "A,B\nB,C\nとうきょう,東京\n");
+            var pf = Configured("ja,en\n", ",空\nA,B\nB,C\nとうきょう,東京\n");
             Assert.Equal("BC", Recognize(pf, "AB"));
             Assert.Equal("東京タワー", Recognize(pf, "とうきょうタワー"));
             Assert.Equal("xyz", Recognize(pf, "xyz"));
@@ -72,7 +78,7 @@ namespace PluginTests
         [Fact]
         public void ConversionUsesEachTextsLanguageAndSkipsIncompleteRows()
         {
-            var pf = Configured("ja,en,zh\n東京タワー,Tokyo Tower,东京塔\n富士山,Mount Fuji\n一つ\n", "");
+            var pf = Configured("ja,en,zh\n,Empty,空\n東京タワー,Tokyo Tower,东京塔\n富士山,Mount Fuji\n一つ\n", "");
             var r = pf.PreTranslation(Texts("東京タワーと富士山", "ja", "en", "zh", "ko", "EN"));
             Assert.Equal("Tokyo TowerとMount Fuji", r["Text1"]);
             Assert.Equal("东京塔と富士山", r["Text2"]);
