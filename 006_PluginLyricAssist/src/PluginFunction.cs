@@ -102,13 +102,17 @@ namespace Plugin_LyricAssist
             try
             {
                 // Settings are read back from the window's controls, so the file is written only
-                // at shutdown.
+                // at shutdown. A window never shown this session holds only its defaults, so the
+                // settings loaded from the file are kept as they are.
                 cw.Hide();
-                ConfigData["speakerDevice"] = cw.TTS_SpeakerDevice.Text;
-                ConfigData["TimerOffset"] = cw.TimerOffset.Text;
-                ConfigData["FC"] = cw.i_ForeColor;
-                ConfigData["BC"] = cw.i_BackColor;
-                ConfigData["FontName"] = cw.i_Font.Name;
+                if (cw.IsHandleCreated)
+                {
+                    ConfigData["speakerDevice"] = cw.TTS_SpeakerDevice.Text;
+                    ConfigData["TimerOffset"] = cw.TimerOffset.Text;
+                    ConfigData["FC"] = cw.i_ForeColor;
+                    ConfigData["BC"] = cw.i_BackColor;
+                    ConfigData["FontName"] = cw.i_Font.Name;
+                }
 
                 // Overwrites the whole config file with every key currently held, including ones
                 // this code never reads.
@@ -186,8 +190,10 @@ namespace Plugin_LyricAssist
             {
                 // Each cast throws if the stored value is not a string. That skips the rest of
                 // this block and leaves the remaining fields unchanged.
-                cw.i_ForeColor = ConfigData.ContainsKey("FC") ? Color.FromName((string)ConfigData["FC"]) : Color.White;
-                cw.i_BackColor = ConfigData.ContainsKey("BC") ? Color.FromName((string)ConfigData["BC"]) : Color.Black;
+                // A colour is saved as its name, or as its components ("10, 20, 30") when it has
+                // none; ColorConverter reads both.
+                cw.i_ForeColor = ConfigData.ContainsKey("FC") ? (Color)new ColorConverter().ConvertFromInvariantString((string)ConfigData["FC"]) : Color.White;
+                cw.i_BackColor = ConfigData.ContainsKey("BC") ? (Color)new ColorConverter().ConvertFromInvariantString((string)ConfigData["BC"]) : Color.Black;
                 cw.i_Font = new Font(ConfigData.ContainsKey("FontName") ? (string)ConfigData["FontName"] : cw.Font.Name, cw.Font.Size);
                 cw.TimerOffset.Text = ConfigData.ContainsKey("TimerOffset") ?
                                             (string)ConfigData["TimerOffset"] :

@@ -60,7 +60,7 @@ namespace PluginTests
             cw.TimerOffset.Text = "-000001234";
             cw.TTS_SpeakerDevice.Text = "speaker-1";
             cw.i_ForeColor = Color.Yellow;
-            cw.i_BackColor = Color.Navy;
+            cw.i_BackColor = Color.FromArgb(10, 20, 30);
             cw.i_Font = new Font(family, 12);
             pf.onTerminate(new Dictionary<string, object>());
             var saved = JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(Path.Combine(dir, "Plugin_LyricAssist.config")));
@@ -72,9 +72,14 @@ namespace PluginTests
             Assert.Equal("-000001234", shown.TimerOffset.Text);
             Assert.Equal("speaker-1", shown.TTS_SpeakerDevice.Text);
             Assert.Equal(Color.Yellow.ToArgb(), shown.i_ForeColor.ToArgb());
-            Assert.Equal(Color.Navy.ToArgb(), shown.i_BackColor.ToArgb());
+            Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), shown.i_BackColor.ToArgb());
             Assert.Equal(family, shown.i_Font.Name);
             again.onTerminate(new Dictionary<string, object>());
+
+            // A start that never shows the window writes back what it loaded.
+            string file = File.ReadAllText(Path.Combine(dir, "Plugin_LyricAssist.config"));
+            Load(dir).onTerminate(new Dictionary<string, object>());
+            Assert.Equal(file, File.ReadAllText(Path.Combine(dir, "Plugin_LyricAssist.config")));
         }
     }
 }
