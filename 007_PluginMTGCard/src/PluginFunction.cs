@@ -181,6 +181,7 @@ namespace Plugin_MTGCard
                 Console.WriteLine("-------------------------------------");
                 Console.WriteLine("■エラー：" + ex.Message);
             }
+            ClearTimer.Dispose();
             cw.Dispose();
             ci.Dispose();
         }
@@ -283,7 +284,7 @@ namespace Plugin_MTGCard
                 {
                     if (File.Exists((string)ConfigData["CardDicName"]))
                     {
-                        using (StreamReader sr = new StreamReader(new FileStream((string)ConfigData["CardDicName"], FileMode.Open), Encoding.UTF8))
+                        using (StreamReader sr = new StreamReader(new FileStream((string)ConfigData["CardDicName"], FileMode.Open, FileAccess.Read, FileShare.ReadWrite), Encoding.UTF8))
                         {
                             while (!sr.EndOfStream)
                             {
@@ -400,6 +401,8 @@ namespace Plugin_MTGCard
                 // Set before any I/O, so repeats of the phrase during a download start no second
                 // request.
                 LoadedCardQuery = CardQuery;
+                // The cache is looked up under the same trimmed name that it is written under.
+                CardQuery = CardQuery.Trim();
 
                 // Cached files are named "<query>.jpg" in CacheDir.
                 if (File.Exists(System.IO.Path.Combine((String)ConfigData["CacheDir"], CardQuery + ".jpg")))
@@ -413,19 +416,17 @@ namespace Plugin_MTGCard
                                 ci.CardImageView.Image = Image.FromFile(System.IO.Path.Combine((String)ConfigData["CacheDir"], CardQuery + ".jpg"));
                             });
                         }
+                        return;
                     }
                     catch (Exception ex)
                     {
-
+                        // A cache file that cannot be read as a picture is fetched again below.
                     }
-
-                    return;
                 }
 
 
 
 
-                CardQuery = CardQuery.Trim();
 
 
                 var uri = new Uri((ConfigData.ContainsKey("CardSearchURL") ? (string)ConfigData["CardSearchURL"] : "https://api.magicthegathering.io/v1/cards") + "?name=" + CardQuery + "&language=" + (string)ConfigData["SearchLanguage"]).ToString();
@@ -488,7 +489,12 @@ namespace Plugin_MTGCard
                                 {
                                     ci.Invoke((Action)delegate ()
                                     {
-                                        ci.CardImageView.Image = Image.FromStream(ms);
+                                        // The picture is copied, so it does not need the stream
+                                        // that is closed after this block.
+                                        using (Image loaded = Image.FromStream(ms))
+                                        {
+                                            ci.CardImageView.Image = new Bitmap(loaded);
+                                        }
                                     });
                                 }
 

@@ -49,9 +49,9 @@ namespace PluginTests
             public void Dispose() => http.Close();
         }
 
-        static PluginFunction Enabled(string dir, string searchUrl, string language = "japanese", bool clearByTime = false)
+        static PluginFunction Enabled(string dir, string searchUrl, string language = "japanese", bool clearByTime = false, string cards = "稲妻,Lightning Bolt\n")
         {
-            File.WriteAllText(Path.Combine(dir, "cards.csv"), "稲妻,Lightning Bolt\n");
+            File.WriteAllText(Path.Combine(dir, "cards.csv"), cards);
             var pf = Load(dir, new { CardDicName = Path.Combine(dir, "cards.csv"), CacheDir = Path.Combine(dir, "cache"), SearchLanguage = language, ClearMode_Clear = !clearByTime, ClearMode_Time = clearByTime, RemainTimer = "1", CardSearchURL = searchUrl });
             pf.onEnabled(new Dictionary<string, object>());
             return pf;
@@ -103,6 +103,20 @@ namespace PluginTests
                 Assert.Equal(Color.Blue.ToArgb(), TestSupport.Argb(again.ci.CardImageView.Image));
                 Assert.Equal(requests, server.Count);
                 again.onTerminate(new Dictionary<string, object>());
+
+                // A name with a space after the comma finds the cache saved under the trimmed
+                // name, and a cache file that is no picture is fetched again.
+                string spaced = TestSupport.TempDir();
+                Directory.CreateDirectory(Path.Combine(spaced, "cache"));
+                File.Copy(cached, Path.Combine(spaced, "cache", "Lightning Bolt.jpg"));
+                File.WriteAllText(Path.Combine(spaced, "cache", "Giant Growth.jpg"), "broken");
+                var trimmed = Enabled(spaced, server.Url + "v1/cards", cards: "稲妻, Lightning Bolt\n巨大化,Giant Growth\n");
+                Say(trimmed, "稲妻");
+                Assert.Equal(Color.Blue.ToArgb(), TestSupport.Argb(trimmed.ci.CardImageView.Image));
+                Assert.Equal(requests, server.Count);
+                Say(trimmed, "巨大化");
+                Assert.True(TestSupport.WaitFor(() => server.Count > requests && server.Requests[requests] == "/v1/cards?name=Giant%20Growth&language=japanese"));
+                trimmed.onTerminate(new Dictionary<string, object>());
 
                 var english = Enabled(TestSupport.TempDir(), server.Url + "v1/cards", language: "French");
                 Say(english, "稲妻");
