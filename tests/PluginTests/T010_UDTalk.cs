@@ -97,6 +97,8 @@ namespace PluginTests
             var server = Server(out int port);
             var seen = new List<string>();
             server.ReceiveData = (c, d) => { lock (seen) seen.Add((string)d["text"]); return (string)d["text"] == "keep"; };
+            int closed = 0;
+            server.HandleClosed = c => closed++;
             using (var a = new Peer(port))
             {
                 WaitClients(server, 1);
@@ -107,6 +109,9 @@ namespace PluginTests
                 Assert.Equal("pass", a.Received.Single()["text"]);
                 Assert.Equal(new[] { "keep", "pass" }, seen);
             }
+            // The peer closing its end takes it off the list, with one HandleClosed.
+            WaitClients(server, 0);
+            Assert.Equal(1, closed);
             server.StopRoomTalkServer();
         }
 
@@ -148,6 +153,7 @@ namespace PluginTests
             Assert.Equal("black<font color=\"#FF0000\">red</font>", OxkConverter.makeHTML("black{\\c&H00FF0000&}red", "", "", "", ""));
             Assert.Equal("<p style=\"font-size:200%\">x&nbspy<br />z</p>", OxkConverter.makeHTML("x y\\Nz", "", "", "200%", "", "<p style=\"font-size:{$fontSize}\">{$subtitle}</p>"));
             Assert.Equal("漢字を斜体\nblackred", OxkConverter.makeHTMLtoText("{\\r1}漢字{\\r2}かんじ{\\r0}を{\\i1}斜体{\\i0}\\Nblack{\\c&H00FF0000&}red"));
+            Assert.Equal("ab", OxkConverter.makeHTMLtoText("a{\\c&HFF&}b"));
         }
 
         [Fact]

@@ -402,9 +402,9 @@ namespace UDTalk
                     string str = bd.ToString();
                     if (str.StartsWith("{\\c"))
                     {
-                        string colorString = str.Substring(7, 6);
-                        // Colour tags emit nothing, but the Substring above still needs a tag of
-                        // at least 13 characters.
+                        // Colour tags emit nothing, so a short tag such as {\c&HFF&} is passed
+                        // over as well.
+                        string colorString = str.Length >= 13 ? str.Substring(7, 6) : "";
                         string appendString = "";
 
                         newBuilder.Append(appendString);

@@ -63,6 +63,7 @@ namespace UDTalk
             }
             catch (Exception e)
             {
+                currentSocket?.Close();
                 currentSocket = null;
                 return false;
             }
@@ -89,7 +90,9 @@ namespace UDTalk
             }
             catch (Exception e)
             {
-
+                // Nothing will be read, so the connection is closed; the send thread then ends
+                // and raises CloseSocket.
+                Close();
             }
         }
 
@@ -113,6 +116,10 @@ namespace UDTalk
             }
             catch (Exception e)
             {
+                // Shutdown throws on a connection that is already reset; the socket is closed
+                // all the same.
+                currentSocket?.Close();
+                currentSocket = null;
                 if (CloseSocket != null)
                 {
                     CloseSocket(this);
@@ -229,8 +236,14 @@ namespace UDTalk
                 }
                 catch (Exception e)
                 {
-                    currentSocket?.Close();
+                    Close();
                 }
+            }
+            else
+            {
+                // The peer closed the connection. Close stops the send thread, which then raises
+                // CloseSocket.
+                Close();
             }
         }
 

@@ -68,6 +68,7 @@ namespace UDTalk
             {
                 // Server Socket.
                 listenSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                listenSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 
                 // Bind server socket.
                 if (ipAddress == null)
@@ -81,7 +82,6 @@ namespace UDTalk
 
                 // Listen.
                 listenSocket.Listen(100);
-                listenSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
 
                 // Start Accept.
                 listenSocket.BeginAccept(new AsyncCallback(AcceptCallback), this);
@@ -205,10 +205,11 @@ namespace UDTalk
         private static void AcceptCallback(IAsyncResult ar)
         {
             var server = (RoomTalkServer)ar.AsyncState;
+            Socket clientSocket = null;
             try
             {
                 // Accept.
-                Socket clientSocket = server.listenSocket?.EndAccept(ar);
+                clientSocket = server.listenSocket?.EndAccept(ar);
 
                 // Call Accept callback.
                 if (clientSocket != null)
@@ -218,7 +219,9 @@ namespace UDTalk
             }
             catch (Exception)
             {
-                return;
+                // One client that fails while being set up is dropped; the server keeps
+                // accepting the others.
+                clientSocket?.Close();
             }
             try
             {
@@ -294,26 +297,32 @@ namespace UDTalk
                 {
                     if (dic.Any())
                     {
-                        Monitor.Enter(syncObject);
-                        var json = JsonConvert.SerializeObject(dic);
-                        Console.WriteLine("Receive -> Send:" + json);
-                        byte[] ex = CommandArchiver.archiveCommand(dic);
-                        foreach (var c in RoomTalkClientList)
+                        try
                         {
-                            if (dic.ContainsKey("phase"))
+                            Monitor.Enter(syncObject);
+                            var json = JsonConvert.SerializeObject(dic);
+                            Console.WriteLine("Receive -> Send:" + json);
+                            byte[] ex = CommandArchiver.archiveCommand(dic);
+                            foreach (var c in RoomTalkClientList)
                             {
-                                switch (((string)dic["phase"]))
+                                if (dic.ContainsKey("phase"))
                                 {
-                                    default:
-                                        break;
+                                    switch (((string)dic["phase"]))
+                                    {
+                                        default:
+                                            break;
+                                    }
+                                }
+                                if (!c.IsPrivate)
+                                {
+                                    c?.SendData(ex);
                                 }
                             }
-                            if (!c.IsPrivate)
-                            {
-                                c?.SendData(ex);
-                            }
                         }
-                        Monitor.Exit(syncObject);
+                        finally
+                        {
+                            Monitor.Exit(syncObject);
+                        }
                     }
                 }
             };
