@@ -33,12 +33,12 @@ namespace CalraNex
             System.Collections.Generic.SortedList<double, string> MasterTimeList = Mds.MasterTimeList;
             Dictionary<string, System.Collections.Generic.SortedList<int, int>> ChildList = Mds.ChildList;
 
-            // The TryEnter results are not checked. After a timeout, ExitWriteLock in finally
-            // throws SynchronizationLockException.
-            Mds.LockObj_View.TryEnterWriteLock(Mds.TimeoutScale);
-            Mds.LockObj_List.TryEnterWriteLock(Mds.TimeoutScale);
-            Mds.LockObj_ListwDel.TryEnterWriteLock(Mds.TimeoutScale);
-            Mds.LockObj_ListID.TryEnterWriteLock(Mds.TimeoutScale);
+            // Each lock is waited for until it is free, so the lists are changed only while all four
+            // are held, and the finally releases only locks that are held.
+            Mds.LockObj_View.EnterWriteLock();
+            Mds.LockObj_List.EnterWriteLock();
+            Mds.LockObj_ListwDel.EnterWriteLock();
+            Mds.LockObj_ListID.EnterWriteLock();
 
             // リスト項目の削除
             try
@@ -71,8 +71,8 @@ namespace CalraNex
             Dictionary<string, AuthorClass> Data_Auth = Mds.Data_Auth;
             Dictionary<string, InputDataClass> Data_Input = Mds.Data_Input;
 
-            Mds.LockObj_Auth.TryEnterWriteLock(Mds.TimeoutScale);
-            Mds.LockObj_Input.TryEnterWriteLock(Mds.TimeoutScale);
+            Mds.LockObj_Auth.EnterWriteLock();
+            Mds.LockObj_Input.EnterWriteLock();
 
             try
             {
@@ -97,7 +97,7 @@ namespace CalraNex
 
             Dictionary<string, AuthorClass> Data_Auth = Mds.Data_Auth;
 
-            Mds.LockObj_Auth.TryEnterReadLock(Mds.TimeoutScale);
+            Mds.LockObj_Auth.EnterReadLock();
 
             try
             {
@@ -124,7 +124,7 @@ namespace CalraNex
 
             Dictionary<string, ViewDataClass> Data_View = Mds.Data_View;
 
-            Mds.LockObj_View.TryEnterReadLock(Mds.TimeoutScale);
+            Mds.LockObj_View.EnterReadLock();
 
             try
             {
@@ -151,8 +151,8 @@ namespace CalraNex
                 return null;
             }
 
-            Mds.LockObj_View.TryEnterReadLock(Mds.TimeoutScale);
-            Mds.LockObj_ListwDel.TryEnterReadLock(Mds.TimeoutScale);
+            Mds.LockObj_View.EnterReadLock();
+            Mds.LockObj_ListwDel.EnterReadLock();
 
             // The null checks here never trigger, because Mds was already checked above.
             Dictionary<string, ViewDataClass> Data_View = Mds is null ? null : Mds.Data_View;
@@ -317,8 +317,8 @@ namespace CalraNex
                 return;
             }
 
-            Mds.LockObj_View.TryEnterReadLock(Mds.TimeoutScale);
-            Mds.LockObj_ListwDel.TryEnterReadLock(Mds.TimeoutScale);
+            Mds.LockObj_View.EnterReadLock();
+            Mds.LockObj_ListwDel.EnterReadLock();
 
             Dictionary<string, ViewDataClass> Data_View = Mds.Data_View;
             List<string> Index = Mds.ListDatabase_wDel;
@@ -497,7 +497,7 @@ namespace CalraNex
 
             Dictionary<string, InputDataClass> Data_Input = Mds.Data_Input;
 
-            Mds.LockObj_Input.TryEnterReadLock(Mds.TimeoutScale);
+            Mds.LockObj_Input.EnterReadLock();
 
             try
             {
@@ -530,7 +530,7 @@ namespace CalraNex
                 return;
             }
 
-            Mds.LockObj_Auth.TryEnterWriteLock(Mds.TimeoutScale);
+            Mds.LockObj_Auth.EnterWriteLock();
 
             try
             {
@@ -605,7 +605,7 @@ namespace CalraNex
             try
             {
                 // A write lock is taken even though the data is only read.
-                Mds.LockObj_ListID.TryEnterWriteLock(Mds.TimeoutScale);
+                Mds.LockObj_ListID.EnterWriteLock();
 
                 Dictionary<string, SortedList<int, int>> ChildList = Mds.ChildList;
                 string SchKey = Get_DivideMainID(ID);
@@ -628,8 +628,8 @@ namespace CalraNex
         {
             List<string> Index = Mds.ListDatabase;
             List<string> Index_wDel = Mds.ListDatabase_wDel;
-            Mds.LockObj_List.TryEnterReadLock(Mds.TimeoutScale);
-            Mds.LockObj_ListwDel.TryEnterReadLock(Mds.TimeoutScale);
+            Mds.LockObj_List.EnterReadLock();
+            Mds.LockObj_ListwDel.EnterReadLock();
             bool Result = false;
             try
             {
@@ -673,10 +673,10 @@ namespace CalraNex
             }
             string t_MainID;
             int t_SubID;
-            Mds.LockObj_View.TryEnterWriteLock(Mds.TimeoutScale);
-            Mds.LockObj_List.TryEnterWriteLock(Mds.TimeoutScale);
-            Mds.LockObj_ListwDel.TryEnterWriteLock(Mds.TimeoutScale);
-            Mds.LockObj_ListID.TryEnterWriteLock(Mds.TimeoutScale);
+            Mds.LockObj_View.EnterWriteLock();
+            Mds.LockObj_List.EnterWriteLock();
+            Mds.LockObj_ListwDel.EnterWriteLock();
+            Mds.LockObj_ListID.EnterWriteLock();
 
             // リストに格納する
             try
@@ -901,7 +901,7 @@ namespace CalraNex
                 return;
             }
 
-            Mds.LockObj_Input.TryEnterWriteLock(Mds.TimeoutScale);
+            Mds.LockObj_Input.EnterWriteLock();
 
             try
             {
@@ -941,7 +941,7 @@ namespace CalraNex
                 return;
             }
 
-            Mds.LockObj_Auth.TryEnterWriteLock(Mds.TimeoutScale);
+            Mds.LockObj_Auth.EnterWriteLock();
 
             // リストから削除する
             try
@@ -979,8 +979,8 @@ namespace CalraNex
                 return;
             }
 
-            Mds.LockObj_View.TryEnterWriteLock(Mds.TimeoutScale);
-            Mds.LockObj_ListwDel.TryEnterWriteLock(Mds.TimeoutScale);
+            Mds.LockObj_View.EnterWriteLock();
+            Mds.LockObj_ListwDel.EnterWriteLock();
 
             // リストからデータを削除する
             try
@@ -1015,7 +1015,7 @@ namespace CalraNex
                 return;
             }
 
-            Mds.LockObj_Input.TryEnterWriteLock(Mds.TimeoutScale);
+            Mds.LockObj_Input.EnterWriteLock();
 
             // リストから削除する
             try

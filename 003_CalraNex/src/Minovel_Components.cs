@@ -25,7 +25,7 @@ namespace Minovel_CommonLib.Minovel_Components
         public ReaderWriterLockSlim LockObj_ListID = new ReaderWriterLockSlim();
         public ReaderWriterLockSlim LockObj_Auth = new ReaderWriterLockSlim();
         public ReaderWriterLockSlim LockObj_Input = new ReaderWriterLockSlim();
-        public int TimeoutScale = 1000;     // ロック待ち [mSec]
+        public int TimeoutScale = 1000;     // ロック待ち [mSec]（DataProcedure はロックが空くまで待つので使わない）
     }
 
     /// <summary>

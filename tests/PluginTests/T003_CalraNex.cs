@@ -95,6 +95,17 @@ namespace PluginTests
             dp.Clear(mds);
             Assert.Empty(mds.Data_View); Assert.Empty(mds.ListDatabase); Assert.Empty(mds.MasterTimeList); Assert.Empty(mds.ChildList);
             Assert.Single(mds.Data_Auth);
+
+            // Clear waits for a lock that another thread holds past the timeout.
+            mds = Sample();
+            mds.TimeoutScale = 10;
+            var held = new System.Threading.ManualResetEventSlim();
+            var holder = System.Threading.Tasks.Task.Run(() => { mds.LockObj_View.EnterWriteLock(); held.Set(); System.Threading.Thread.Sleep(200); mds.LockObj_View.ExitWriteLock(); });
+            held.Wait();
+            dp.Clear(mds);
+            holder.Wait();
+            Assert.Empty(mds.Data_View);
+            Assert.Equal("TOP", Add(mds, "e", 5));
         }
 
         [Fact]
