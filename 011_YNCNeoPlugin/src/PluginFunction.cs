@@ -170,7 +170,8 @@ public class PluginFunction
                             zip = zip.Replace("href=", "");
                             zip = zip.Replace("\"", "");
                             //ファイル名からバージョンを抽出
-                            string temp = result.Value.ToLower();
+                            // Taken from the link without href=" so that a bare file name works too.
+                            string temp = zip.ToLower();
                             int n = temp.LastIndexOf('/');
                             temp = temp.Substring(n + 1).ToLower();
                             n = temp.IndexOf(".zip");
@@ -192,9 +193,10 @@ public class PluginFunction
                             key = key.Replace("a", "0").Replace("b", "1").Replace("c", "2").Replace("d", "3");
                             double db1 = 0, db2 = 0;
                             // A version that fails to parse counts as 0. An unparsable archive
-                            // name is then never newer.
+                            // name is then never newer. A "(32bit)" or "(64bit)" label is not part
+                            // of the number.
                             double.TryParse(orgVersion, out db1);
-                            double.TryParse(key, out db2);
+                            double.TryParse(key.Split('(')[0], out db2);
                             // needUpdate makes only the first newer archive in page order count;
                             // later newer ones are ignored.
                             if (db2 > db1 && !needUpdate)
@@ -257,6 +259,10 @@ public class PluginFunction
                     // Only network errors get a message. Other exceptions end the check silently
                     // through the outer catch.
                     Show("処理に失敗しました", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+                finally
+                {
+                    client.Dispose();
                 }
 
             }).ConfigureAwait(false);

@@ -80,6 +80,15 @@ namespace PluginTests
                 Assert.Contains("開発版", shown);
                 Assert.Equal(1.601, pf.CheckedVer);
             }
+            // A bare file name with a 32-bit label is read as its version.
+            using (Page("<a href=\"YNCneo_v1.70_x86.zip\">a</a>", out string url))
+            {
+                string shown = null;
+                TestSupport.WhenDialogOpens(f => { shown = TestSupport.ShownText(f); return DialogResult.No; });
+                var pf = Load(TestSupport.TempDir(), url, "Version 1.00");
+                Assert.True(TestSupport.WaitFor(() => shown != null && pf.CheckedVer != 0));
+                Assert.Equal(1.7, pf.CheckedVer);
+            }
         }
 
         [Fact]
