@@ -19,16 +19,17 @@ namespace OBSFilePlugin
             ConfigData["set"] = "";
             try { 
                 string sPath = Path.Combine(ConfigPath, Plugin_Tag + ".config");
-                // A settings file replaces the whole dictionary, including the "set" entry added
-                // above. Values come back as JSON types such as long, which is why every read goes
-                // through ToString and int.TryParse.
-                if (System.IO.File.Exists(sPath)) { using (StreamReader sr = new StreamReader(sPath, Encoding.UTF8)) { ConfigData = JsonConvert.DeserializeObject<Dictionary<string, object>>(sr.ReadToEnd()); } }
                 netclient = new System.Net.Http.HttpClient();
                 netclient.DefaultRequestHeaders.ExpectContinue = false;         // 100 Continue を待たない
                 netclient.DefaultRequestHeaders.ConnectionClose = true;         // 接続は使い捨て
                 // Requests to a speech program that is not running fail after 5 seconds instead of
                 // hanging.
                 netclient.Timeout = new TimeSpan(0, 0, 5);                      // 5秒でタイムアウト（既定は100秒）
+                // The client is made first, so a settings file that cannot be read leaves it in
+                // place. A settings file replaces the whole dictionary, including the "set" entry
+                // added above. Values come back as JSON types such as long, which is why every
+                // read goes through ToString and int.TryParse.
+                if (System.IO.File.Exists(sPath)) { using (StreamReader sr = new StreamReader(sPath, Encoding.UTF8)) { ConfigData = JsonConvert.DeserializeObject<Dictionary<string, object>>(sr.ReadToEnd()); } }
             }
             catch (Exception ex)
             {
