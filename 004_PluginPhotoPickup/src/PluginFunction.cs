@@ -160,6 +160,7 @@ namespace Plugin_PhotoPickup
             }
 
 
+            ClearTimer.Dispose();
             cw.Dispose();
             ci.Dispose();
 
@@ -231,7 +232,7 @@ namespace Plugin_PhotoPickup
                 ReplaceDic.Clear();
                 if (ConfigData.ContainsKey("CardDicName") && System.IO.File.Exists((string)ConfigData["CardDicName"]))
                 {
-                    using (System.IO.StreamReader sr = new StreamReader(new System.IO.FileStream((string)ConfigData["CardDicName"], System.IO.FileMode.Open), System.Text.Encoding.UTF8))
+                    using (System.IO.StreamReader sr = new StreamReader(new System.IO.FileStream((string)ConfigData["CardDicName"], System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite), System.Text.Encoding.UTF8))
                     {
 
                         while (!sr.EndOfStream)
