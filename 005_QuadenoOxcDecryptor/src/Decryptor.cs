@@ -18,7 +18,7 @@ namespace Quadeno.OxcDecryptor
         /// <returns>The decrypted data.</returns>
         public static Stream Decrypt(string path, string password)
         {
-            using (var plainStream = new FileStream(path, FileMode.Open))
+            using (var plainStream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 return Decrypt(plainStream, password);
             }
