@@ -89,7 +89,7 @@ namespace Plugin_VMC
 			}
 			catch (Exception)
 			{
-
+				StatusText.Text = "接続できませんでした (Connection failed)";
 			}
 		}
 		/// <summary>
