@@ -191,9 +191,15 @@ namespace Plugin_LyricAssist
                 // Each cast throws if the stored value is not a string. That skips the rest of
                 // this block and leaves the remaining fields unchanged.
                 // A colour is saved as its name, or as its components ("10, 20, 30") when it has
-                // none; ColorConverter reads both.
-                cw.i_ForeColor = ConfigData.ContainsKey("FC") ? (Color)new ColorConverter().ConvertFromInvariantString((string)ConfigData["FC"]) : Color.White;
-                cw.i_BackColor = ConfigData.ContainsKey("BC") ? (Color)new ColorConverter().ConvertFromInvariantString((string)ConfigData["BC"]) : Color.Black;
+                // none; ColorConverter reads both. Text that is neither is taken as a name (an
+                // unknown one gives a transparent colour), so it does not stop the rest of this block.
+                Color ReadColor(string text)
+                {
+                    try { return (Color)new ColorConverter().ConvertFromInvariantString(text); }
+                    catch (Exception) { return Color.FromName(text); }
+                }
+                cw.i_ForeColor = ConfigData.ContainsKey("FC") ? ReadColor((string)ConfigData["FC"]) : Color.White;
+                cw.i_BackColor = ConfigData.ContainsKey("BC") ? ReadColor((string)ConfigData["BC"]) : Color.Black;
                 cw.i_Font = new Font(ConfigData.ContainsKey("FontName") ? (string)ConfigData["FontName"] : cw.Font.Name, cw.Font.Size);
                 cw.TimerOffset.Text = ConfigData.ContainsKey("TimerOffset") ?
                                             (string)ConfigData["TimerOffset"] :
