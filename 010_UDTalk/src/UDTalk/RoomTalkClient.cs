@@ -29,6 +29,9 @@ namespace UDTalk
         private readonly ManualResetEventSlim sendDataEvent = new ManualResetEventSlim();
         private Thread sendDataThread;
         private volatile bool abortSendDataThread;
+        // The read side, Close and the send thread can each see the connection end; CloseSocket is
+        // raised once for it.
+        private int closeSocketRaised;
         private readonly List<Dictionary<string, object>> sendDataList = new List<Dictionary<string, object>>();
 
         public bool IsPrivate = false;
@@ -79,6 +82,7 @@ namespace UDTalk
 
             this.sendDataEvent.Reset();
             this.abortSendDataThread = false;
+            this.closeSocketRaised = 0;
             this.sendDataThread = new Thread(loop);
             this.sendDataThread.IsBackground = true;
             this.sendDataThread.Priority = ThreadPriority.Normal;
@@ -120,7 +124,7 @@ namespace UDTalk
                 // all the same.
                 currentSocket?.Close();
                 currentSocket = null;
-                if (CloseSocket != null)
+                if (CloseSocket != null && Interlocked.Exchange(ref closeSocketRaised, 1) == 0)
                 {
                     CloseSocket(this);
                 }
@@ -169,7 +173,7 @@ namespace UDTalk
                 try
                 {
                     Close();
-                    if (CloseSocket != null)
+                    if (CloseSocket != null && Interlocked.Exchange(ref closeSocketRaised, 1) == 0)
                         CloseSocket(this);
                 }
                 catch (Exception)
@@ -202,7 +206,7 @@ namespace UDTalk
                             try
                             {
                                 Close();
-                                if (CloseSocket != null)
+                                if (CloseSocket != null && Interlocked.Exchange(ref closeSocketRaised, 1) == 0)
                                     CloseSocket(this);
                             }
                             catch (Exception)
@@ -293,7 +297,7 @@ namespace UDTalk
             }
 
             Close();
-            if (CloseSocket != null)
+            if (CloseSocket != null && Interlocked.Exchange(ref closeSocketRaised, 1) == 0)
                 CloseSocket(this);
         }
     }
