@@ -65,7 +65,8 @@ namespace PluginTests
                     WaitClients(server, 2);
                     using (var hidden = new Peer(port))
                     {
-                        WaitClients(server, 3);
+                        // AcceptClient runs after the client is listed; wait until it has made this one private.
+                        Assert.True(TestSupport.WaitFor(() => accepted == 3));
                         double before = RoomTalkOperator.ConvertToUnixTimestamp(DateTime.Now);
                         a.Send(new Dictionary<string, object> { ["utteranceIdentifier"] = "u1", ["text"] = "one" });
                         Assert.True(TestSupport.WaitFor(() => a.Count == 1 && b.Count == 1));
