@@ -29,8 +29,6 @@ namespace UDTalk
         private readonly ManualResetEventSlim sendDataEvent = new ManualResetEventSlim();
         private Thread sendDataThread;
         private volatile bool abortSendDataThread;
-        // The read side, Close and the send thread can each see the connection end; CloseSocket is
-        // raised once for it.
         private int closeSocketRaised;
         private readonly List<Dictionary<string, object>> sendDataList = new List<Dictionary<string, object>>();
 
@@ -124,10 +122,7 @@ namespace UDTalk
                 // all the same.
                 currentSocket?.Close();
                 currentSocket = null;
-                if (CloseSocket != null && Interlocked.Exchange(ref closeSocketRaised, 1) == 0)
-                {
-                    CloseSocket(this);
-                }
+                RaiseCloseSocket();
             }
         }
 
@@ -173,8 +168,7 @@ namespace UDTalk
                 try
                 {
                     Close();
-                    if (CloseSocket != null && Interlocked.Exchange(ref closeSocketRaised, 1) == 0)
-                        CloseSocket(this);
+                    RaiseCloseSocket();
                 }
                 catch (Exception)
                 {
@@ -206,8 +200,7 @@ namespace UDTalk
                             try
                             {
                                 Close();
-                                if (CloseSocket != null && Interlocked.Exchange(ref closeSocketRaised, 1) == 0)
-                                    CloseSocket(this);
+                                RaiseCloseSocket();
                             }
                             catch (Exception)
                             {
@@ -249,6 +242,14 @@ namespace UDTalk
                 // CloseSocket.
                 Close();
             }
+        }
+
+        // The read side, Close and the send thread can each see the connection end; CloseSocket is
+        // raised once for it.
+        private void RaiseCloseSocket()
+        {
+            if (CloseSocket != null && Interlocked.Exchange(ref closeSocketRaised, 1) == 0)
+                CloseSocket(this);
         }
 
         private void loop()
@@ -297,8 +298,7 @@ namespace UDTalk
             }
 
             Close();
-            if (CloseSocket != null && Interlocked.Exchange(ref closeSocketRaised, 1) == 0)
-                CloseSocket(this);
+            RaiseCloseSocket();
         }
     }
 }
