@@ -25,9 +25,3 @@ namespace UDTalk_NetworkLibrary
 
 
 }
-namespace System.Web
-{
-    internal class HttpUtility
-    {
-    }
-}
