@@ -36,12 +36,12 @@ namespace YNC_NeoPlugin
             try
             {
                 // コンフィグがあれば、読み込みます。
-                string readm = Path.Combine(ConfigPath, Plugin_Tag + ".config");
+                string ConfigFile = Path.Combine(ConfigPath, Plugin_Tag + ".config");
                 // Without a config file no dictionary paths are known, so both dictionaries stay
                 // empty until paths are set in the dialog.
-                if (File.Exists(readm) == true)
+                if (File.Exists(ConfigFile) == true)
                 {
-                    using (var sr = new System.IO.StreamReader(readm, Encoding.UTF8))
+                    using (var sr = new System.IO.StreamReader(ConfigFile, Encoding.UTF8))
                     {
                         var text = sr.ReadToEnd();
                         // The file's contents replace the defaults set above as a whole.
@@ -50,8 +50,8 @@ namespace YNC_NeoPlugin
                 }
 
                 // 辞書を読み込む処理
-                LoadDictioanry1(cw.Dictionary1Name.Text);
-                LoadDictioanry2(cw.Dictionary2Name.Text);
+                LoadDictionary1(cw.Dictionary1Name.Text);
+                LoadDictionary2(cw.Dictionary2Name.Text);
             }
             catch (Exception err)
             {
@@ -92,14 +92,14 @@ namespace YNC_NeoPlugin
             // コンフィグを表示して、結果がOKなら反映させます。
             if (cw.ShowDialog() == DialogResult.OK)
             {
-                ConfigData["Dictionary1Name"] = (string)cw.Dictionary1Name.Text;
-                ConfigData["Dictionary2Name"] = (string)cw.Dictionary2Name.Text;
+                ConfigData["Dictionary1Name"] = cw.Dictionary1Name.Text;
+                ConfigData["Dictionary2Name"] = cw.Dictionary2Name.Text;
 
                 // 変換辞書を再度読み込みます。
-                LoadDictioanry1(cw.Dictionary1Name.Text);
+                LoadDictionary1(cw.Dictionary1Name.Text);
 
                 // 置換辞書を再度読み込みます。
-                LoadDictioanry2(cw.Dictionary2Name.Text);
+                LoadDictionary2(cw.Dictionary2Name.Text);
             }
         }
 
@@ -125,7 +125,7 @@ namespace YNC_NeoPlugin
             Dictionary<string, string> SaveKey = new Dictionary<string, string>();
             Dictionary<string, string> SaveValue = new Dictionary<string, string>();
             // いくつあるか数える
-            int flag = 0;
+            int count = 0;
 
             try
             {
@@ -140,26 +140,24 @@ namespace YNC_NeoPlugin
                         // again by a later key in the same pass. Real values go in only after
                         // every key has been scanned. Example: with "A"→"B" and "B"→"C", "AB"
                         // becomes "@@0@@@@1@@" and then "BC", not "CC".
-                        OldText = OldText.Replace(Pair.Key, "@@" + flag + "@@");
+                        OldText = OldText.Replace(Pair.Key, "@@" + count + "@@");
 
-                        SaveKey["@@" + flag + "@@"] = Pair.Key;
-                        SaveValue["@@" + flag + "@@"] = Pair.Value;
+                        SaveKey["@@" + count + "@@"] = Pair.Key;
+                        SaveValue["@@" + count + "@@"] = Pair.Value;
 
-                        flag++;
+                        count++;
                     }
                 }
 
                 // もし、抜き出し置き換えを行っていたら、
-                if (flag > 0)
+                if (count > 0)
                 {
                     // 抜き出した変数を戻す時に、置き換え
                     foreach (KeyValuePair<string, string> Pair in SaveValue)
                     {
-                        var Key = SaveKey[Pair.Key];
-                        var Text = Pair.Value;
                         // Placeholders are restored in the order they were created, each replaced
                         // by the value saved under the same placeholder.
-                        OldText = OldText.Replace(Pair.Key, Text);
+                        OldText = OldText.Replace(Pair.Key, Pair.Value);
                     }
                 }
             }
@@ -210,7 +208,7 @@ namespace YNC_NeoPlugin
             Dictionary<string, string> SaveKey = new Dictionary<string, string>();
             Dictionary<string, string> SaveValue = new Dictionary<string, string>();
             // いくつあるか数える
-            int flag = 0;
+            int count = 0;
 
             try
             {
@@ -232,26 +230,24 @@ namespace YNC_NeoPlugin
                                 // The native-language term is hidden behind a numbered placeholder
                                 // so that target-language text put in for one row cannot be
                                 // matched by a later row before all rows have been scanned.
-                                OldText = OldText.Replace(Pair[LanguageN.ToUpper()], "@@" + flag + "@@");
+                                OldText = OldText.Replace(Pair[LanguageN.ToUpper()], "@@" + count + "@@");
 
-                                SaveKey["@@" + flag + "@@"] = Pair[LanguageN.ToUpper()];
+                                SaveKey["@@" + count + "@@"] = Pair[LanguageN.ToUpper()];
                                 // The placeholder will be restored to the target-language term,
                                 // not to the original native-language term.
-                                SaveValue["@@" + flag + "@@"] = Pair[Language[i].ToUpper()];
+                                SaveValue["@@" + count + "@@"] = Pair[Language[i].ToUpper()];
 
-                                flag++;
+                                count++;
                             }
                         }
                     }
                     // もし、抜き出し置き換えを行っていたら、
-                    if (flag > 0)
+                    if (count > 0)
                     {
                         // 抜き出した変数を戻す時に、置き換え
                         foreach (KeyValuePair<string, string> Pair in SaveValue)
                         {
-                            var Key = SaveKey[Pair.Key];
-                            var Text = Pair.Value;
-                            OldText = OldText.Replace(Pair.Key, Text);
+                            OldText = OldText.Replace(Pair.Key, Pair.Value);
                         }
                     }
                     // The converted text goes back into its own slot, so Text1 to Text4 keep their
@@ -297,7 +293,7 @@ namespace YNC_NeoPlugin
             return Result;
         }
 
-        void LoadDictioanry1(string filename)
+        void LoadDictionary1(string filename)
         {
             try
             {
@@ -350,7 +346,7 @@ namespace YNC_NeoPlugin
             {
             }
         }
-        void LoadDictioanry2(string filename)
+        void LoadDictionary2(string filename)
         {
             try
             {
