@@ -64,7 +64,7 @@ namespace Plugin_PhotoPickup
                 LoadedCardQuery = "";
             });
             // Keeps the timer idle until UpdateText arms it with a delay.
-            ClearTimer.Change(-1, -1);
+            ClearTimer.Change(Timeout.Infinite, Timeout.Infinite);
 
             cw = new ConfigWindow(this);
 
@@ -97,9 +97,9 @@ namespace Plugin_PhotoPickup
                 ci.Height = hg;
                 ci.Width = wd;
 
-                // LoadDictioanry2 reads the path stored in ConfigData["CardDicName"], not its
+                // LoadDictionary2 reads the path stored in ConfigData["CardDicName"], not its
                 // argument.
-                LoadDictioanry2(cw.CardDicName.Text);
+                LoadDictionary2(cw.CardDicName.Text);
 
             }
             catch (Exception ex)
@@ -184,14 +184,14 @@ namespace Plugin_PhotoPickup
 
             if (cw.ShowDialog() == DialogResult.OK)
             {
-                // ConfigData must hold the new dictionary path before LoadDictioanry2 runs,
+                // ConfigData must hold the new dictionary path before LoadDictionary2 runs,
                 // because that method reads the path from ConfigData.
                 ConfigData["CardDicName"] = cw.CardDicName.Text;
                 ConfigData["CacheDir"] = cw.CacheDir.Text;
                 ConfigData["ClearMode_Clear"] = cw.ClearMode_Clear.Checked;
                 ConfigData["ClearMode_Time"] = cw.ClearMode_Time.Checked;
                 ConfigData["RemainTimer"] = cw.RemainTimer.Text;
-                LoadDictioanry2(cw.CardDicName.Text);
+                LoadDictionary2(cw.CardDicName.Text);
 
             }
 
@@ -221,7 +221,7 @@ namespace Plugin_PhotoPickup
             return;
         }
 
-        private void LoadDictioanry2(string filename)
+        private void LoadDictionary2(string filename)
         {
 
             try
@@ -275,8 +275,8 @@ namespace Plugin_PhotoPickup
                 int iWk = 10;
                 int.TryParse(strWk, out iWk);
                 // The delay setting is in seconds; "2" gives a single firing after 2000 ms,
-                // because a period of -1 means no repeat.
-                ClearTimer.Change(iWk * 1000, -1);
+                // because an infinite period means no repeat.
+                ClearTimer.Change(iWk * 1000, Timeout.Infinite);
             }
         }
 
@@ -326,7 +326,7 @@ namespace Plugin_PhotoPickup
             // leaves the current picture, because SearchPict ignores paths that don't exist.
             if (LoadedCardQuery != CardQuery)
             {
-                ClearTimer.Change(-1, -1); //Timer Stop
+                ClearTimer.Change(Timeout.Infinite, Timeout.Infinite); //Timer Stop
                 SearchPict(CardQuery);      //次のカードを検索
             }
 
