@@ -90,22 +90,22 @@ namespace Plugin_MTGCard
 
                 cw.CardDicName.Text = ConfigData.ContainsKey("CardDicName") ? (string)ConfigData["CardDicName"] : "";
 
-                string _hh = ConfigData.ContainsKey("ImageHeight") ? ConfigData["ImageHeight"].ToString() : "300";
-                string _ww = ConfigData.ContainsKey("ImageWidth") ? ConfigData["ImageWidth"].ToString() : "200";
+                string imageHeight = ConfigData.ContainsKey("ImageHeight") ? ConfigData["ImageHeight"].ToString() : "300";
+                string imageWidth = ConfigData.ContainsKey("ImageWidth") ? ConfigData["ImageWidth"].ToString() : "200";
 
 
                 int h = 300;
                 int w = 200;
                 // TryParse writes 0 on failure, so a non-numeric value yields 0, not 300 or 200.
-                int.TryParse(_ww, out w);
-                int.TryParse(_hh, out h);
+                int.TryParse(imageWidth, out w);
+                int.TryParse(imageHeight, out h);
 
                 ci.Height = h;
                 ci.Width = w;
 
 
-                // LoadDictioanry2 reads the path from ConfigData["CardDicName"].
-                LoadDictioanry2(cw.CardDicName.Text);
+                // LoadDictionary2 reads the path from ConfigData["CardDicName"].
+                LoadDictionary2(cw.CardDicName.Text);
 
             }
             catch (Exception ex)
@@ -223,7 +223,7 @@ namespace Plugin_MTGCard
 
                 // Must follow the ConfigData update above, because the loader takes its path from
                 // ConfigData.
-                LoadDictioanry2(cw.CardDicName.Text);
+                LoadDictionary2(cw.CardDicName.Text);
 
                 try
                 {
@@ -271,7 +271,7 @@ namespace Plugin_MTGCard
         {
         }
 
-        private void LoadDictioanry2(String filename)
+        private void LoadDictionary2(String filename)
         {
             try
             {
@@ -319,8 +319,8 @@ namespace Plugin_MTGCard
         {
             Boolean textFixed = (Boolean)Message["TextFixed"];
 
-            int ShowCaptionModiea = 0;
-            Int32.TryParse(Message["ShowCaptionMode"].ToString(), out ShowCaptionModiea);
+            int ShowCaptionMode = 0;
+            Int32.TryParse(Message["ShowCaptionMode"].ToString(), out ShowCaptionMode);
 
 
             // Each fixed sentence restarts the countdown. A value of "10" gives 10000 ms.
@@ -348,19 +348,16 @@ namespace Plugin_MTGCard
             String search = "";
             if (ReplaceDic.Count > 0)
             {
-                Dictionary<String, String> d = new Dictionary<string, string>();
-                Dictionary<String, String> d2 = new Dictionary<string, string>();
-
                 try
                 {
 
                     // The match is a culture-sensitive substring test. The first key found in
                     // enumeration order wins.
-                    foreach (KeyValuePair<String, String> _d in ReplaceDic)
+                    foreach (KeyValuePair<String, String> pair in ReplaceDic)
                     {
-                        if (recognition.IndexOf(_d.Key) >= 0)
+                        if (recognition.IndexOf(pair.Key) >= 0)
                         {
-                            search = _d.Value;
+                            search = pair.Value;
                             break;
                         }
 
@@ -442,7 +439,7 @@ namespace Plugin_MTGCard
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
 
-                        string hr = "";
+                        string imageUrl = "";
                         var dt = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(data);
                         if (dt.ContainsKey("cards"))
                         {
@@ -452,21 +449,21 @@ namespace Plugin_MTGCard
 
                             if (card.ContainsKey("imageUrl"))
                             {
-                                hr = (string)card["imageUrl"];
+                                imageUrl = (string)card["imageUrl"];
                             }
 
 
                             if (card.ContainsKey("foreignNames"))
                             {
 
-                                foreach (var nl in (JArray)card["foreignNames"])
+                                foreach (var foreignName in (JArray)card["foreignNames"])
                                 {
                                     // Compared case-insensitively, so "Japanese" matches
                                     // "japanese". A matching entry overrides the English imageUrl,
                                     // and the last match wins.
-                                    if (((string)nl["language"]).ToLower() == ((string)ConfigData["SearchLanguage"]).ToLower())
+                                    if (((string)foreignName["language"]).ToLower() == ((string)ConfigData["SearchLanguage"]).ToLower())
                                     {
-                                        hr = (string)nl["imageUrl"];
+                                        imageUrl = (string)foreignName["imageUrl"];
                                     }
                                 }
 
@@ -475,9 +472,9 @@ namespace Plugin_MTGCard
                         }
 
                         response.Dispose();
-                        if (!String.IsNullOrEmpty(hr))
+                        if (!String.IsNullOrEmpty(imageUrl))
                         {
-                            var img = await netclient.GetAsync(hr).ConfigureAwait(false);
+                            var img = await netclient.GetAsync(imageUrl).ConfigureAwait(false);
                             var bin = await img.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 
 
