@@ -241,11 +241,10 @@ namespace YNC_NeoPlugin
      if ((Message.ContainsKey("Text" + i) && (Message.ContainsKey("Lang" + i))))
      {
       var MessageItem = (Dictionary<string, object>)Message.Item;
-      PluginFunction.MorphResult PR = new PluginFunction.MorphResult();
-      PR = this.MakeMecabMorph((string)MessageItem["Text" + i], false, true, false, (string)MessageItem["Lang" + i]);
+      MorphResult PR = this.MakeMecabMorph((string)MessageItem["Text" + i], false, true, false, (string)MessageItem["Lang" + i]);
       // The Text{i}HTML field gets fixed-height ruby only for "ja" or any language starting with
       // "zh". The fields run Text1 to Text6, and an error in one field skips only that field.
-      MessageItem["Text" + i + "HTML"] = this.Convert_DispayString(this.RubiProcedure((string)MessageItem["Text" + i], PR.MorphList, ((string)MessageItem["Lang" + i]).ToLower()== "ja" || ((string)MessageItem["Lang" + i]).ToLower().IndexOf("zh")== 0, false, true), "ruby" + i);
+      MessageItem["Text" + i + "HTML"] = this.Convert_DisplayString(this.RubiProcedure((string)MessageItem["Text" + i], PR.MorphList, ((string)MessageItem["Lang" + i]).ToLower()== "ja" || ((string)MessageItem["Lang" + i]).ToLower().IndexOf("zh")== 0, false, true), "ruby" + i);
      }
     }
     catch
@@ -259,7 +258,7 @@ namespace YNC_NeoPlugin
 
   public MorphResult MakeMecabMorph(string MessageText, bool CRmode = false, bool AllListed = false, bool Masked = false, string Lang = "")
   {
-   string TestGex = "";
+   string KanaText = "";
    MorphResult Result = new MorphResult();
    Result.KanaData = "";
    Result.MorphData = "";
@@ -293,11 +292,11 @@ namespace YNC_NeoPlugin
      if (node_features.Length > 2)
      {
       string spoken = node.Reading;
-      // A bare "\r" node is a line break. It enters the morph list only in CRmode, but TestGex
+      // A bare "\r" node is a line break. It enters the morph list only in CRmode, but KanaText
       // always gets a CRLF, and gets a second one in CRmode.
       if (node.Surface == "\r")
       {
-       TestGex += "\r\n";
+       KanaText += "\r\n";
        if (CRmode)
        {
         var Dicitem = new Dictionary<string, string>
@@ -308,7 +307,7 @@ namespace YNC_NeoPlugin
          {"hinsi2", node_features[1]}
         };
         MorphCollectItems.Add(Dicitem);
-        TestGex += "\r\n";
+        KanaText += "\r\n";
         Result.MorphList.Add(Dicitem);
        }
       }
@@ -387,7 +386,7 @@ namespace YNC_NeoPlugin
        }
 
        // 調査できた部分はなくして<spoken>と<morph_base>を確定する
-       TestGex = TestGex + subout_prefix + spoken.Trim() + subout_postfix + " ";
+       KanaText = KanaText + subout_prefix + spoken.Trim() + subout_postfix + " ";
 
        // Del_info carries only the trimmed core for ruby placement, while Ori_info keeps the full
        // word with prefix and suffix restored. Unchanged words reach the lists only when AllListed
@@ -442,11 +441,11 @@ namespace YNC_NeoPlugin
        MorphCollectItems.Add(CanRead_F_info);
        Result.MorphList.Add(CanRead_F_info);
        Result.MorphList_Original.Add(CanRead_F_info);
-       TestGex = TestGex + node.Surface.Trim() + " ";
+       KanaText = KanaText + node.Surface.Trim() + " ";
       }
      }
     }
-    Result.KanaData = TestGex;
+    Result.KanaData = KanaText;
     Result.MorphData = MorphCollect.Text;
    }
 
@@ -490,8 +489,7 @@ namespace YNC_NeoPlugin
             string result = response_msg.Content.ReadAsStringAsync().Result;
             try
             {
-             string conv_res = result;
-             conv_res = conv_res.Replace("\r\n", "\n");
+             string conv_res = result.Replace("\r\n", "\n");
              PinyinMemory[MessageText] = conv_res;
              Analysis_J.Text = conv_res;
 
@@ -525,7 +523,7 @@ namespace YNC_NeoPlugin
           // 起動時のディレクトリを指定
           WorkingDirectory = Path.GetDirectoryName(pinyintool_path),
           // コマンドライン引数
-          Arguments = $"server 41591",
+          Arguments = "server 41591",
           // コンソールウィンドウを開かない
           CreateNoWindow = true,
           // シェルを使わずに起動
@@ -615,7 +613,7 @@ namespace YNC_NeoPlugin
 
        Seek++;
       }
-      Result.KanaData = TestGex;
+      Result.KanaData = KanaText;
       Result.MorphData = MorphCollect.Text;
      }
      catch (Exception)
@@ -733,7 +731,7 @@ namespace YNC_NeoPlugin
    }
   }
 
-  public string Convert_DispayString(string Msg, string rubytag)
+  public string Convert_DisplayString(string Msg, string rubytag)
   {
    // HttpUtility encodes only markup characters and Latin-1 on every runtime (Mono's WebUtility
    // also encodes kana, kanji and the ◤◢ markers, which the match below needs as they are).
@@ -746,21 +744,21 @@ namespace YNC_NeoPlugin
     retstr = retstr.Replace(m.Groups[0].ToString(), TagHTML);
    }
 
-   bool Chglaster = false;
-   // Scanning right to left, a '>' is met before its '<', so Chglaster is true exactly while
+   bool InsideTag = false;
+   // Scanning right to left, a '>' is met before its '<', so InsideTag is true exactly while
    // inside a tag. Only spaces outside tags become &nbsp;, which keeps the spaces inside the
    // generated ruby attributes intact.
    for (int i = (retstr.Length - 1); i >= 0; i--)
    {
     if (retstr[i] == '>')
     {
-     Chglaster = true;
+     InsideTag = true;
     }
     else if (retstr[i] == '<')
     {
-     Chglaster = false;
+     InsideTag = false;
     }
-    else if ((Chglaster == false) && (retstr[i] == ' '))
+    else if ((InsideTag == false) && (retstr[i] == ' '))
     {
      retstr = retstr.Remove(i, 1);
      retstr = retstr.Insert(i, "&nbsp;");
