@@ -34,7 +34,7 @@ namespace OBSFilePlugin
             catch (Exception ex)
             {
                 System.Console.WriteLine("-------------------------------------");
-                System.Console.WriteLine("■エラー：" + ex.Message.ToString());
+                System.Console.WriteLine("■エラー：" + ex.Message);
             }
         }
         public void onTerminate(Dictionary<string, object> Message)
@@ -46,7 +46,7 @@ namespace OBSFilePlugin
             catch (Exception ex)
             {
                 System.Console.WriteLine("-------------------------------------");
-                System.Console.WriteLine("■エラー：" + ex.Message.ToString());
+                System.Console.WriteLine("■エラー：" + ex.Message);
             }
             // The dialog is reused for every settings request, so it is disposed only here, after
             // settings are saved.
@@ -141,12 +141,11 @@ namespace OBSFilePlugin
         /// </summary>
         async Task PlayBouyomiChan(string sendingText, int iVoice, int iVolume, int iSpeed, int iTone, int DelaySpeak, int BouyomiPort, int BouyoumiMethod)
         {
-            byte bCode = (byte)0;
-            short iCommand = (short)1;
-            string sendBouyomi = sendingText;
-            if (sendBouyomi.Length > 0)
+            byte bCode = 0;
+            short iCommand = 1;
+            if (sendingText.Length > 0)
             {
-                byte[] bMessage = Encoding.UTF8.GetBytes(sendBouyomi);
+                byte[] bMessage = Encoding.UTF8.GetBytes(sendingText);
                 int iLength = bMessage.Length;
                 // The delay is in whole seconds and runs before either send, e.g. 3 waits 3000 ms.
                 // Callers do not await this task, so the delay does not hold up UpdateText.
@@ -156,11 +155,10 @@ namespace OBSFilePlugin
                     try
                     {
                         string server = "127.0.0.1";
-                        int port = BouyomiPort;
                         System.Net.Sockets.TcpClient tc = null;
                         // A refused connection leaves tc null, so nothing is sent when the speech
                         // program is not listening.
-                        try { tc = new System.Net.Sockets.TcpClient(server, port); } catch (Exception) { }
+                        try { tc = new System.Net.Sockets.TcpClient(server, BouyomiPort); } catch (Exception) { }
                         if (tc != null)
                         {
                             using (var networkStream = tc.GetStream())
@@ -193,10 +191,10 @@ namespace OBSFilePlugin
                         // Text is URL-encoded so spaces, ampersands and non-ASCII characters
                         // survive in the query string. The delay is not sent; it was already
                         // applied above.
-                        string target1 = "http://localhost:" + BouyomiPort.ToString(), target2 = "/talk?text=" + System.Net.WebUtility.UrlEncode(sendBouyomi) + "&voice=" + iVoice.ToString() + "&volume=" + iVolume.ToString() + "&speed=" + iSpeed.ToString() + "&tone=" + iTone.ToString();
+                        string target1 = "http://localhost:" + BouyomiPort.ToString(), target2 = "/talk?text=" + System.Net.WebUtility.UrlEncode(sendingText) + "&voice=" + iVoice.ToString() + "&volume=" + iVolume.ToString() + "&speed=" + iSpeed.ToString() + "&tone=" + iTone.ToString();
                         // The response body is read but not used; awaiting it only lets a failed
                         // or timed-out request land in the catch below.
-                        var ret = await (await netclient.GetAsync(new System.Uri(target1 + target2)).ConfigureAwait(false)).Content.ReadAsStringAsync().ConfigureAwait(false);
+                        await (await netclient.GetAsync(new System.Uri(target1 + target2)).ConfigureAwait(false)).Content.ReadAsStringAsync().ConfigureAwait(false);
                     }
                     catch { }
                 }
