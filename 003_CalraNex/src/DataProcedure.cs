@@ -340,7 +340,7 @@ namespace CalraNex
                 // SpOffset builds up over rows, so each skipped non-TEXT item moves every
                 // following row one step further.
                 int SpOffset = 0;  // 種別YOMIのデータを参照しないためのオフセット
-                for (int i = 0, loopTo = Upper.Count - 1; i <= loopTo; i++)
+                for (int i = 0; i < Upper.Count; i++)
                 {
                     if (spBase - i < 0)
                     {
@@ -419,7 +419,7 @@ namespace CalraNex
                     spBase = Index.Count;
                 }
                 SpOffset = 0; // 種別YOMIのデータを参照しないためのオフセット
-                for (int i = 0, loopTo1 = Lower.Count - 1; i <= loopTo1; i++)
+                for (int i = 0; i < Lower.Count; i++)
                 {
                     if (spBase + i >= Index.Count)
                     {
@@ -849,7 +849,7 @@ namespace CalraNex
                         // Otherwise this walks back from the anchor through the main list to the
                         // nearest entry also present in wDel. If resID was not found, i starts at
                         // -1 and the loop does not run.
-                        for (int i = Index.IndexOf(resID); i >= 0; i += -1)
+                        for (int i = Index.IndexOf(resID); i >= 0; i--)
                         {
                             if (Index_wDel.IndexOf(Index[i]) >= 0)
                             {
