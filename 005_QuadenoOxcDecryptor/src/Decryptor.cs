@@ -18,9 +18,9 @@ namespace Quadeno.OxcDecryptor
         /// <returns>The decrypted data.</returns>
         public static Stream Decrypt(string path, string password)
         {
-            using (var plainStream = new FileStream(path, FileMode.Open, FileAccess.Read))
+            using (var encryptedStream = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
-                return Decrypt(plainStream, password);
+                return Decrypt(encryptedStream, password);
             }
         }
 
