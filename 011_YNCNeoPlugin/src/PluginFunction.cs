@@ -191,22 +191,22 @@ public class PluginFunction
                             // above "1.23".
                             string orgVersion = Version.ToLower().Replace("version", "").Replace(" ", "").Replace("a", "0").Replace("b", "1").Replace("c", "2").Replace("d", "3");
                             key = key.Replace("a", "0").Replace("b", "1").Replace("c", "2").Replace("d", "3");
-                            double db1 = 0, db2 = 0;
+                            double installedVer = 0, archiveVer = 0;
                             // A version that fails to parse counts as 0. An unparsable archive
                             // name is then never newer. A "(32bit)" or "(64bit)" label is not part
                             // of the number.
-                            double.TryParse(orgVersion, out db1);
-                            double.TryParse(key.Split('(')[0], out db2);
+                            double.TryParse(orgVersion, out installedVer);
+                            double.TryParse(key.Split('(')[0], out archiveVer);
                             // needUpdate makes only the first newer archive in page order count;
                             // later newer ones are ignored.
-                            if (db2 > db1 && !needUpdate)
+                            if (archiveVer > installedVer && !needUpdate)
                             {
                                 needUpdate = true;
                                 DialogResult r = DialogResult.No;
                                 // A version equal to the one already announced is not shown again,
                                 // but it still counts as an update, so no "latest" message
                                 // appears.
-                                if (CheckedVer != db2)
+                                if (CheckedVer != archiveVer)
                                 {
                                     if (i == 0)
                                     {
@@ -217,7 +217,7 @@ public class PluginFunction
                                 }
                                 // This is recorded whether the user answered Yes or No, so each
                                 // new version is offered once.
-                                CheckedVer = db2;
+                                CheckedVer = archiveVer;
                                 // The href is resolved against the page URL so relative links
                                 // work, and only http or https targets are opened.
                                 if (r == DialogResult.Yes
