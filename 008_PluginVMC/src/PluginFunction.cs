@@ -15,7 +15,7 @@ namespace Plugin_VMC
     public class PluginFunction
     {
         public string Plugin_ID = "560938C6-5044-4F3B-A3E2-AD38FCE8FAF1";
-        public string Plugin_Name = $"ばもきゃ連携(VMC)  v1.0";
+        public string Plugin_Name = "ばもきゃ連携(VMC)  v1.0";
         public string Plugin_Tag = "Plugin_VMC";
 
         private ConfigWindow cw = new ConfigWindow();
