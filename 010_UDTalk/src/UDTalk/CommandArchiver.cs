@@ -51,10 +51,7 @@ namespace UDTalk
             MemoryStream ret = new MemoryStream();
             recursiveData(ret, dataList);
 
-            byte[] retData = new byte[ret.Length];
-            Buffer.BlockCopy(ret.ToArray(), 0, retData, 0, (int)ret.Length);
-
-            return retData;
+            return ret.ToArray();
         }
 
         private static void recursiveData(MemoryStream stream, List<object> dataList)

@@ -137,9 +137,7 @@ namespace UDTalk
             lengthInfo = lengthInfo.Reverse().ToArray();
             stream.Write(lengthInfo, 0, lengthInfo.Length);
             stream.Write(data, 0, data.Length);
-            byte[] sendData = new byte[stream.Length];
-
-            Buffer.BlockCopy(stream.GetBuffer(), 0, sendData, 0, (int)stream.Length);
+            byte[] sendData = stream.ToArray();
 
             var sendDataItem = new Dictionary<string, object>();
             sendDataItem["data"] = sendData;
