@@ -404,7 +404,6 @@ namespace UDTalk
                     {
                         // Colour tags emit nothing, so a short tag such as {\c&HFF&} is passed
                         // over as well.
-                        string colorString = str.Length >= 13 ? str.Substring(7, 6) : "";
                         string appendString = "";
 
                         newBuilder.Append(appendString);
